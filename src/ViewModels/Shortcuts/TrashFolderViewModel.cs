@@ -1,0 +1,15 @@
+namespace Sydalin.DAM.Library.ViewModels.Shortcuts
+{
+  using Common.Infrastructure.ApplicationEnvironment;
+  using Sydalin.DAM.Core.Models.Nodes;
+
+  /// <summary>
+  /// Plain shortcut with no behavior beyond ShortcutNodeViewModel.
+  /// </summary>
+  internal class TrashFolderViewModel : ShortcutNodeViewModel
+  {
+    public TrashFolderViewModel(SmartFilterNodeModel smartFilterModel, NodeViewModel parent, IDispatcher dispatcher) : base(smartFilterModel, parent, dispatcher)
+    {
+    }
+  }
+}
