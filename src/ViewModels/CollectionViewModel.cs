@@ -103,7 +103,7 @@ namespace Sydalin.DAM.Library.ViewModels
         private void OnCollectionAdded(CollectionNodeModel collectionModel)
         {
             CollectionViewModel collectionViewModel = CreateChildCollectionViewModel(collectionModel);
-            AddChild(collectionViewModel);
+            AddChild(collectionViewModel, true);
 
             // Selection goes through the shared command with the model, not the view model, so the
             // library's own selection flow handles it.

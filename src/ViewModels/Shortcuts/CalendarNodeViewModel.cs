@@ -1,10 +1,12 @@
 namespace Sydalin.DAM.Library.ViewModels.Shortcuts
 {
   using System.Collections.Generic;
+  using System.Collections.ObjectModel;
   using System.ComponentModel;
   using System.Windows;
   using Common.Infrastructure.ApplicationEnvironment;
   using Common.Infrastructure.Extensions;
+  using Common.Infrastructure.MenuItems;
   using Core.EventArgs;
   using Sydalin.DAM.Core.Models.Nodes;
 
@@ -64,6 +66,7 @@ namespace Sydalin.DAM.Library.ViewModels.Shortcuts
     /// </summary>
     protected override bool CanItemsDroppedCommandExecute(IDataObject data) => false;
     protected override void ItemsDroppedCommandExecute(IDataObject data) { }
+    protected override ObservableCollection<ICommonMenuItem> GetContextMenuItems() => null;
 
     public void AddChildren(IEnumerable<CatalogNodeModel> models)
     {

@@ -3,7 +3,7 @@ using Sydalin.DAM.Core.Models.Nodes;
 
 namespace Sydalin.DAM.Library.ViewModels.Shortcuts
 {
-    public class TutorialFolderViewModel : ShortcutNodeViewModel
+    internal class TutorialFolderViewModel : ShortcutNodeViewModel
     {
         /// <summary>
         /// This shortcut is hidden while it has no images.
