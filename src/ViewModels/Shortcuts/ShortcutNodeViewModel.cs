@@ -23,6 +23,15 @@ namespace Sydalin.DAM.Library.ViewModels.Shortcuts
     protected IDispatcher Dispatcher { get; }
     public virtual bool HideIfEmpty { get; } = false;
     /// <summary>
+    /// A shortcut that hides while empty is not shown while it holds no images, whatever its shown
+    /// or hidden state.
+    /// </summary>
+    public override bool IsVisible
+    {
+      get => !( HideIfEmpty && NodeIsEmpty ) && base.IsVisible;
+      set => base.IsVisible = value;
+    }
+    /// <summary>
     /// Zero when the model is not a SmartFilterNodeModel.
     /// </summary>
     public float Order => GetModel()?.Order ?? 0.0f;
