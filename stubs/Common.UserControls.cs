@@ -11,14 +11,15 @@ namespace Common.UserControls.Controls
     {
         private readonly AdornerLayer _layer;
         private readonly Rectangle _picture;
-        private readonly Point _origin;
+        private readonly UIElement _draggedElement;
+        private Point _origin;
         private double _offsetTop;
 
         private DragAdorner(UIElement adornedElement, UIElement draggedElement, AdornerLayer layer)
             : base(adornedElement)
         {
             _layer = layer;
-            _origin = draggedElement.TranslatePoint(new Point(), adornedElement);
+            _draggedElement = draggedElement;
             _picture = new Rectangle
             {
                 Width = draggedElement.RenderSize.Width,
@@ -36,7 +37,7 @@ namespace Common.UserControls.Controls
             set
             {
                 _offsetTop = value;
-                _layer?.Update(AdornedElement);
+                _layer?.Update();
             }
         }
 
@@ -68,6 +69,13 @@ namespace Common.UserControls.Controls
 
         public override GeneralTransform GetDesiredTransform(GeneralTransform transform)
         {
+            // The dragged row moves while the tree scrolls; once it has left the tree, the picture
+            // stays where the row was last seen.
+            if (_draggedElement.IsDescendantOf(AdornedElement))
+            {
+                _origin = _draggedElement.TranslatePoint(new Point(), AdornedElement);
+            }
+
             var result = new GeneralTransformGroup();
             result.Children.Add(base.GetDesiredTransform(transform));
             result.Children.Add(new TranslateTransform(_origin.X, _origin.Y + _offsetTop));

@@ -1,6 +1,7 @@
 using Common.MVVM.Helper;
 using Common.UserControls.Controls;
 using Sydalin.DAM.Library.ViewModels;
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interactivity;
@@ -31,12 +32,18 @@ namespace Sydalin.DAM.Library.Behaviors
             base.OnAttached();
             AssociatedObject.MouseMove += DraggingElementPreviewMouseMove;
             AssociatedObject.PreviewMouseLeftButtonDown += DraggingElementPreviewMouseDown;
+            AssociatedObject.PreviewMouseLeftButtonUp += DraggingElementPreviewMouseUp;
             AssociatedObject.PreviewDragOver += ListDragOver;
         }
 
         private void DraggingElementPreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
             InitDrag(AssociatedObject, e);
+        }
+
+        private void DraggingElementPreviewMouseUp(object sender, MouseButtonEventArgs e)
+        {
+            _drag = false;
         }
 
         private void DraggingElementPreviewMouseMove(object sender, MouseEventArgs e)
@@ -71,6 +78,14 @@ namespace Sydalin.DAM.Library.Behaviors
                 return;
             }
 
+            // A move within the system's drag distance of the press is still a click.
+            Point position = e.GetPosition(AssociatedObject);
+            if (Math.Abs(position.X - _dragStartPoint.X) < SystemParameters.MinimumHorizontalDragDistance
+                && Math.Abs(position.Y - _dragStartPoint.Y) < SystemParameters.MinimumVerticalDragDistance)
+            {
+                return;
+            }
+
             Border sourceItem = UIHelper.FindParent<Border>(e.OriginalSource as Visual);
 
             NodeViewModel item = sourceItem?.DataContext as NodeViewModel;
@@ -91,7 +106,8 @@ namespace Sydalin.DAM.Library.Behaviors
                 _dragAdorner.RemoveSelf();
             }
 
-            // Cleared after every move, so a new drag needs another mouse-down.
+            // Cleared after the first move beyond the drag distance, and on mouse-up, so a new drag
+            // needs another mouse-down.
             _drag = false;
         }
 
