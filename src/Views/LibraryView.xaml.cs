@@ -31,6 +31,9 @@ namespace Sydalin.DAM.Library.Views
             var textBox = (TextBox) sender;
             if (textBox.IsVisible)
             {
+                // A refused rename leaves Caption as it was and raises nothing, so the box would
+                // still hold the refused text.
+                textBox.GetBindingExpression(TextBox.TextProperty)?.UpdateTarget();
                 textBox.Focus();
                 textBox.SelectAll();
             }
