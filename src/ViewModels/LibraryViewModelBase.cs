@@ -107,7 +107,7 @@ namespace Sydalin.DAM.Library.ViewModels
         private void OnRootItemsInitialized()
         {
             // Runs before the dispatcher hop, so the sample-only flag is recomputed on the raising
-            // thread, and FillRootItemsCollection later sets it to true regardless.
+            // thread.
             CheckIsOnlySampleImagesInCatalog();
 
             // The tree collections are bound to the view, so they are rebuilt on the dispatcher;
@@ -228,9 +228,8 @@ namespace Sydalin.DAM.Library.ViewModels
             _refRootFolderViewModel = CreateRootFolderViewModel(_model.RootFolder);
             RootItemsCollection.Add(_refRootFolderViewModel);
 
-            // This overrides the value computed by CheckIsOnlySampleImagesInCatalog after every
-            // rebuild.
-            IsOnlySampleImagesInCatalog = true;
+            // Recomputed after every rebuild, so the flag matches the catalog the tree shows.
+            CheckIsOnlySampleImagesInCatalog();
         }
 
         protected void CheckIsOnlySampleImagesInCatalog()

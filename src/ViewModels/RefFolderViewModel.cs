@@ -131,6 +131,8 @@ namespace Sydalin.DAM.Library.ViewModels
 			{
 				folderModel.NodeRemoved -= OnFolderRemoved;
 				folderModel.FolderAdded -= OnSubfolderAdded;
+				folderModel.AllowDropChanged -= OnAllowDropChanged;
+				folderModel.FolderPathModel.PathAccessibleChanged -= OnPathAccessibleChanged;
 			}
 		}
 

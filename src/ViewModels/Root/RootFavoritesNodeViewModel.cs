@@ -27,8 +27,7 @@ namespace Sydalin.DAM.Library.ViewModels.Root
         public RootFavoritesNodeViewModel(RootFavoritesNodeModel model, NodeViewModel parent, IDispatcher dispatcher)
             : base(model)
         {
-            // Only this constructor sets the dispatcher. With the other one, OnShortcutAdded would
-            // fail on a null dispatcher.
+            // The other constructor takes the dispatcher of the thread that creates the node.
             _dispatcher = dispatcher.OrThrowIfNull(nameof(dispatcher));
             Init(model);
         }
@@ -36,6 +35,7 @@ namespace Sydalin.DAM.Library.ViewModels.Root
         public RootFavoritesNodeViewModel(RootFavoritesNodeModel model)
             : base(model)
         {
+            _dispatcher = new ApplicationDispatcher(System.Windows.Threading.Dispatcher.CurrentDispatcher);
             Init(model);
         }
 
