@@ -47,11 +47,11 @@ namespace Sydalin.DAM.Library.ViewModels
 		private DelegateCommand _renameNodeCommand;
 		private DelegateCommand<DragEventArgs> _itemsDroppedCommand;
 		private bool _isDropAllowed;
-		private DelegateCommand _addToShortcuts;
+		private DelegateCommand _addToShortcutsCommand;
 		private bool _isContextMenuVisible;
 
 		public virtual bool IsRoot => false;
-		protected Sydalin.DAM.Core.Mediators.NodeCommandManager NodeCommands { get; private set; }
+		protected NodeCommandManager NodeCommands { get; private set; }
 
 		public DelegateCommand<string> CategoryNameChangeCommand
 			=> _categoryNameChangeCommand ??= new DelegateCommand<string>(ChangeCategoryNameCommandExecute);
@@ -65,7 +65,7 @@ namespace Sydalin.DAM.Library.ViewModels
 		protected DelegateCommand RenameNodeCommand
 			=> _renameNodeCommand ??= new DelegateCommand(RenameNodeCommandExecute, RenameNodeCommandCanExecute);
 
-		protected DelegateCommand AddToShortcutsCommand => _addToShortcuts ??= new DelegateCommand(AddToShortcutsExecute);
+		protected DelegateCommand AddToShortcutsCommand => _addToShortcutsCommand ??= new DelegateCommand(AddToShortcutsExecute);
 
 		public DelegateCommand<DragEventArgs> ItemsDroppedCommand
 			=> _itemsDroppedCommand ??= new DelegateCommand<DragEventArgs>(ItemsDroppedCommandExecute);

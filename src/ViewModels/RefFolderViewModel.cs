@@ -233,9 +233,9 @@ namespace Sydalin.DAM.Library.ViewModels
 		}
 
 		private bool TryAddChildFolderViewModel(FolderNodeModel folderModel, NodeViewModel parent, bool refreshImagesCount,
-												out RefFolderViewModel addedFolderViewmodel)
+												out RefFolderViewModel addedFolderViewModel)
 		{
-			addedFolderViewmodel = null;
+			addedFolderViewModel = null;
 
 			// Folders that are being moved to trash are skipped, and so are folders already shown
 			// under the parent, which prevents duplicate nodes.
@@ -245,10 +245,10 @@ namespace Sydalin.DAM.Library.ViewModels
 				return false;
 			}
 
-			addedFolderViewmodel = new RefFolderViewModel(folderModel, parent, _dispatcher);
+			addedFolderViewModel = new RefFolderViewModel(folderModel, parent, _dispatcher);
 			// Subfolders are populated recursively before the folder is attached to the tree.
-			addedFolderViewmodel.PopulateWithChildNodes(addedFolderViewmodel);
-			AddChild(addedFolderViewmodel, refreshImagesCount);
+			addedFolderViewModel.PopulateWithChildNodes(addedFolderViewModel);
+			AddChild(addedFolderViewModel, refreshImagesCount);
 
 			return true;
 		}

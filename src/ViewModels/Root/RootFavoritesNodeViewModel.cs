@@ -62,7 +62,7 @@ namespace Sydalin.DAM.Library.ViewModels.Root
             return new ObservableCollection<ICommonMenuItem>(items);
         }
 
-        internal override void PopulateWithChildNodes(NodeViewModel parentFolder)
+        internal override void PopulateWithChildNodes(NodeViewModel parentNode)
         {
             //do nothing
         }
@@ -123,17 +123,17 @@ namespace Sydalin.DAM.Library.ViewModels.Root
         {
             // Null when the model is not a SmartFilterNodeModel. In that case null is passed on to
             // AddToShortcuts.
-            var mediaDBWrapper = (Model as SmartFilterNodeModel)?.GetFavoriteAlias();
+            var favoriteAlias = (Model as SmartFilterNodeModel)?.GetFavoriteAlias();
             
             if (data.TryGetData(out RefFolderViewModel folder))
             {
-                folder.Model.AddToShortcuts(mediaDBWrapper);
+                folder.Model.AddToShortcuts(favoriteAlias);
             }
             
             // Not an else: if both a folder and an album are present, both are added.
             if (data.TryGetData(out CollectionViewModel collection))
             {
-                collection.Model.AddToShortcuts(mediaDBWrapper);
+                collection.Model.AddToShortcuts(favoriteAlias);
             }
         }
 

@@ -17,8 +17,8 @@ namespace Sydalin.DAM.Library.ViewModels.Shortcuts
   {
     private readonly IDispatcher _dispatcher;
 
-    public CalendarNodeViewModel(CatalogNodeModel smartFilterModel, NodeViewModel parent, IDispatcher dispatcher)
-      : base(smartFilterModel, parent)
+    public CalendarNodeViewModel(CatalogNodeModel calendarModel, NodeViewModel parent, IDispatcher dispatcher)
+      : base(calendarModel, parent)
     {
       _dispatcher = dispatcher.OrThrowIfNull(nameof(dispatcher));
 
@@ -72,11 +72,11 @@ namespace Sydalin.DAM.Library.ViewModels.Shortcuts
     {
       foreach( var catalogNodeModel in models )
       {
-        var smartFilterNodeViewModel = new CalendarNodeViewModel( catalogNodeModel, this, _dispatcher );
+        var calendarNodeViewModel = new CalendarNodeViewModel( catalogNodeModel, this, _dispatcher );
         // The whole subtree is built before the node is attached to this one.
-        var safeCopy = smartFilterNodeViewModel.Model.Children.GetSafeCopy();
-        smartFilterNodeViewModel.AddChildren( safeCopy );
-        AddChild( smartFilterNodeViewModel, false );
+        var safeCopy = calendarNodeViewModel.Model.Children.GetSafeCopy();
+        calendarNodeViewModel.AddChildren( safeCopy );
+        AddChild( calendarNodeViewModel, false );
       }
     }
   }

@@ -29,7 +29,7 @@ namespace Sydalin.DAM.Library.ViewModels.Shortcuts
     /// Captured once, so later refreshes keep measuring from construction time rather than the
     /// current clock.
     /// </summary>
-    private readonly DateTime _initalDateTime = DateTime.Now;
+    private readonly DateTime _initialDateTime = DateTime.Now;
 
     public RecentEditsFolderViewModel( SmartFilterNodeModel smartFilterModel, NodeViewModel parent, IDispatcher dispatcher ) : base(smartFilterModel, parent, dispatcher)
     {
@@ -53,22 +53,22 @@ namespace Sydalin.DAM.Library.ViewModels.Shortcuts
       }
     }
 
-    private void GetImagesForNode(SmartFilterNodeModel recentImportNodeModel, IReadOnlyCollection<IDAMImageModel> parentNodeImages)
+    private void GetImagesForNode(SmartFilterNodeModel recentEditModel, IReadOnlyCollection<IDAMImageModel> parentNodeImages)
     {
       // An identifier other than the four constants leaves that child without images.
-      switch( recentImportNodeModel.Identifier )
+      switch( recentEditModel.Identifier )
       {
         case TODAY:
-          recentImportNodeModel.AddChildImageModels( parentNodeImages.Where( image => ValidateEditedImagesDelta( image, _oneDayDelta ) ), true );
+          recentEditModel.AddChildImageModels( parentNodeImages.Where( image => ValidateEditedImagesDelta( image, _oneDayDelta ) ), true );
           break;
         case WEEK:
-          recentImportNodeModel.AddChildImageModels( parentNodeImages.Where( image => ValidateEditedImagesDelta( image, _weekDelta ) ), true );
+          recentEditModel.AddChildImageModels( parentNodeImages.Where( image => ValidateEditedImagesDelta( image, _weekDelta ) ), true );
           break;
         case MONTH:
-          recentImportNodeModel.AddChildImageModels( parentNodeImages.Where( image => ValidateEditedImagesDelta( image, _monthDelta ) ), true );
+          recentEditModel.AddChildImageModels( parentNodeImages.Where( image => ValidateEditedImagesDelta( image, _monthDelta ) ), true );
           break;
         case YESTERDAY:
-          recentImportNodeModel.AddChildImageModels( parentNodeImages.Where( ValidateEditedImagesYesterday ), true );
+          recentEditModel.AddChildImageModels( parentNodeImages.Where( ValidateEditedImagesYesterday ), true );
           break;
       }
     }
@@ -80,13 +80,13 @@ namespace Sydalin.DAM.Library.ViewModels.Shortcuts
     private bool ValidateEditedImagesYesterday(IDAMImageModel imageModel)
     {
       DateTime time = DateTimeHelper.GetDateTimeFromUnixSeconds(imageModel.LastEditTimestamp);
-      TimeSpan timeSpan = this._initalDateTime.Date - time.Date;
+      TimeSpan timeSpan = this._initialDateTime.Date - time.Date;
       return timeSpan.CompareTo(TimeSpan.FromDays(1.0)) == 0;
     }
 
     private bool ValidateEditedImagesDelta( IDAMImageModel imageModel, double lastEditDelta )
     {
-      var dateForFilter = DateTimeHelper.GetUnixTimeSeconds(_initalDateTime);
+      var dateForFilter = DateTimeHelper.GetUnixTimeSeconds(_initialDateTime);
       var lastEditDate = imageModel.LastEditTimestamp;
       var totalSeconds = dateForFilter - lastEditDate;
       // Strict less-than: an edit exactly 86400 seconds old is outside "today". Future timestamps
