@@ -51,7 +51,7 @@ namespace Sydalin.DAM.Library.Behaviors
             var newItem = e.NewValue as ILibraryTreeViewItem;
             // Non-selectable items, such as roots, never become SelectedItem. A null value clears
             // the selection.
-            if (newItem == null || newItem != null && newItem.IsSelectable)
+            if (newItem == null || newItem.IsSelectable)
             {
                 this.SelectedItem = e.NewValue;
             }

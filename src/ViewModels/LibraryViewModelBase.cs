@@ -70,15 +70,15 @@ namespace Sydalin.DAM.Library.ViewModels
 
         public DelegateCommand SelectCurrentNodeCommand =>
             _selectCurrentNodeCommand ?? (_selectCurrentNodeCommand =
-                    _selectCurrentNodeCommand = new DelegateCommand(SelectCurrentNodeCommandExecute));
+                    new DelegateCommand(SelectCurrentNodeCommandExecute));
 
         public DelegateCommand RefreshSelectedNodeCommand =>
             _refreshSelectedNodeCommand ?? (_refreshSelectedNodeCommand =
-                    _refreshSelectedNodeCommand = new DelegateCommand(RefreshSelectedNodeCommandExecute));
+                    new DelegateCommand(RefreshSelectedNodeCommandExecute));
 
         public DelegateCommand LoadedCommand =>
             _loadedCommand ?? (_loadedCommand =
-                    _loadedCommand = new DelegateCommand(OnLoaded));
+                    new DelegateCommand(OnLoaded));
 
         public ObservableCollection<NodeViewModel> RootItemsCollection
         {
